@@ -20,6 +20,7 @@ public class GameManager : MonoBehaviour
 	private void Awake ()
 	{
 		Instance = this;
+		DontDestroyOnLoad (gameObject);
 	}
 
 	private void Update ()
