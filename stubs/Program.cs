@@ -147,7 +147,7 @@ public static class Program
 		Action click = null;
 		if ((host || words.Contains ("join")) && SceneManager.current == "PlayScene")
 			click = () => GameManager.Instance.StartGame (host);
-		int frames = Math.Max (words.Select (w => int.TryParse (w, out int n) ? n : 0).Max (), click == null ? 1 : 3);
+		int frames = words.Select (w => int.TryParse (w, out int n) ? n : 0).Append (click == null ? 1 : 3).Max ();
 		Input.held.UnionWith (words);
 		Input.down.UnionWith (words);
 		for (int i = 0; i < frames && !Application.quit; i++) {
@@ -157,6 +157,8 @@ public static class Program
 		return Status ();
 	}
 
+	internal static float Facing (Vector3 direction) => (MathF.Atan2 (direction.x, direction.z) * 180f / MathF.PI + 360f) % 360f;
+
 	static string Status ()
 	{
 		string status = SceneManager.current;
@@ -164,8 +166,7 @@ public static class Program
 		if (players.Length > 0)
 			status += NetworkServer.active ? " host" : " client";
 		foreach (PlayerController p in players.OrderBy (p => !p.isLocalPlayer)) {
-			Vector3 f = p.transform.forward;
-			status += $" | {(p.isLocalPlayer ? "me" : "other")} {p.transform.position} facing {(MathF.Atan2 (f.x, f.z) * 180f / MathF.PI + 360f) % 360f:F0}"
+			status += $" | {(p.isLocalPlayer ? "me" : "other")} {p.transform.position} facing {Facing (p.transform.forward):F0}"
 				+ (p.GetComponentInChildren<Renderer> ().enabled ? " shown" : " hidden");
 		}
 		foreach (Text t in Engine.Live<Text> ()) {

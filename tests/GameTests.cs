@@ -27,7 +27,6 @@ public class GameTests
 
 	static PlayerController Player (bool mine) => Engine.Live<PlayerController> ().Single (p => p.isLocalPlayer == mine);
 	static string Label (string name) => Engine.Live<UnityEngine.UI.Text> ().Single (t => t.gameObject.name == name).text;
-	static float Facing (Vector3 f) => (MathF.Atan2 (f.x, f.z) * 180f / MathF.PI + 360f) % 360f;
 
 	[Fact]
 	public void TitleLoadsPlaySceneKeepsOneGameManagerAndEscapeQuits ()
@@ -76,11 +75,11 @@ public class GameTests
 		Transform me = Player (true).transform;
 		Assert.Equal (3.54f, me.position.x, 2);
 		Assert.Equal (-1.46f, me.position.z, 2);
-		Assert.Equal (45f, Facing (me.forward), 0);
+		Assert.Equal (45f, Program.Facing (me.forward), 0);
 		Assert.Equal (2f, me.GetComponentInChildren<Animator> ().GetFloat ("Speed"));
 		Assert.Matches ("Sound Step\n(.|\n)*Sound Step2\n", output);
 		Play ("20");
-		Assert.Equal (45f, Facing (me.forward), 0);
+		Assert.Equal (45f, Program.Facing (me.forward), 0);
 	}
 
 	[Fact]
@@ -88,8 +87,8 @@ public class GameTests
 	{
 		Play ("space", "host", "space");
 		ShotController[] shots = Engine.Live<ShotController> ();
-		float facing = Facing (Player (true).transform.forward);
-		Assert.Equal (new[] { -40f, -20f, 0f, 20f, 40f }, shots.Select (s => MathF.Round (Facing (s.GetComponent<Rigidbody> ().velocity) - facing + 180f) % 360f - 180f).OrderBy (a => a));
+		float facing = Program.Facing (Player (true).transform.forward);
+		Assert.Equal (new[] { -40f, -20f, 0f, 20f, 40f }, shots.Select (s => MathF.Round (Program.Facing (s.GetComponent<Rigidbody> ().velocity) - facing + 180f) % 360f - 180f).OrderBy (a => a));
 		Assert.All (shots, s => Assert.Equal (10f, s.GetComponent<Rigidbody> ().velocity.magnitude, 3));
 		Play ("space 50");
 		Assert.Equal (4, Engine.Live<ShotController> ().Length);
@@ -105,6 +104,7 @@ public class GameTests
 		string output = Play ("space", "host", "ctrl", "ctrl 49");
 		Assert.Single (Engine.Live<BengalController> ());
 		Assert.Contains ("Sound Bounce", output);
+		Assert.Equal (0f, Engine.Live<BengalController> () [0].transform.position.y);
 		Play ("190");
 		Assert.Single (Engine.Live<BengalController> ());
 		Play ("20");
