@@ -444,7 +444,9 @@ namespace UnityEngine
 
 		internal static void Reset ()
 		{
-			objects.ToArray ().ToList ().ForEach (Kill);
+			foreach (GameObject g in objects.ToArray ()) {
+				Kill (g);
+			}
 			routines.Clear ();
 			doomed.Clear ();
 			Time.frame = 0;
@@ -475,7 +477,9 @@ namespace UnityEngine
 				else if (routines.Contains (r) && Time.time >= r.wake - 1e-4f)
 					Step (r);
 			}
-			doomed.ToArray ().ToList ().ForEach (Kill);
+			foreach (GameObject g in doomed.ToArray ()) {
+				Kill (g);
+			}
 			doomed.Clear ();
 			string scene = SceneManagement.SceneManager.pending;
 			SceneManagement.SceneManager.pending = null;
@@ -497,7 +501,10 @@ namespace UnityEngine
 				for (int j = i + 1; j < cs.Length; j++) {
 					Collider a = cs [i], b = cs [j];
 					Vector3 d = b.transform.position - a.transform.position;
-					if (d.magnitude >= a.radius + b.radius || !touching.Add ((a, b)) || _touching.Contains ((a, b)))
+					if (d.magnitude >= a.radius + b.radius)
+						continue;
+					touching.Add ((a, b));
+					if (_touching.Contains ((a, b)))
 						continue;
 					if (a.isTrigger || b.isTrigger) {
 						a.gameObject.Send ("OnTriggerEnter", b);
