@@ -94,10 +94,12 @@ public class PlayerController : NetworkBehaviour
 		
 		if (Input.GetButtonDown ("Fire1") && _canThrowBengal) {
 			CmdFireBengal ();
+			StartCoroutine (UpdateCanThrowBengal ());
 		}
 
 		if (Input.GetButtonDown ("Jump") && _canShoot) {
 			CmdFireShoot ();
+			StartCoroutine (UpdateCanShoot ());
 		}
 	}
 
@@ -115,8 +117,6 @@ public class PlayerController : NetworkBehaviour
 			GameObject shot = Instantiate (shotInstantiate, shootingPoint.position + dir * distanceStartShoots, Quaternion.FromToRotation (Vector3.forward, dir));
 			NetworkServer.Spawn (shot);
 		}
-
-		StartCoroutine (UpdateCanShoot ());
 	}
 
 	[Command]
@@ -126,8 +126,6 @@ public class PlayerController : NetworkBehaviour
 
 		GameObject bengal = Instantiate (bengalInstantiate, shootingPoint.position + dir * distanceStartShoots, Quaternion.FromToRotation (Vector3.forward, dir));
 		NetworkServer.Spawn(bengal);
-
-		StartCoroutine (UpdateCanThrowBengal ());
 	}
 
 

@@ -6,10 +6,10 @@ public class TrapController : NetworkBehaviour
 
     void OnCollisionEnter(Collision collision)
     {
-        if(collision.transform.tag == "Player")
+        if(isServer && collision.transform.tag == "Player")
         {
-            // Only the contact point is sent; the server instantiates the waves and spawns them
-            // for every client.
+            // Only the server's contact counts; it instantiates the waves and spawns them for
+            // every client.
             CmdSpawnWaves(collision.contacts[0].point);
         }
     }

@@ -159,5 +159,8 @@ public class GameTests
 		Assert.Contains ("Spawned Waves", output);
 		Play ("175");
 		Assert.Empty (Engine.Live<WavesController> ());
+		Play ("join", "a 25", "s 100");
+		Assert.Equal (-5f, Player (true).transform.position.z, 2);
+		Assert.Empty (Engine.Live<WavesController> ());
 	}
 }
