@@ -78,7 +78,7 @@ namespace UnityEngine
 		internal void Send (string message, object arg = null)
 		{
 			for (Type t = GetType (); t != typeof (Component); t = t.BaseType) {
-				MethodInfo m = t.GetMethod (message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				MethodInfo m = t.GetMethod (message, Engine.members | BindingFlags.DeclaredOnly);
 				if (m == null)
 					continue;
 				try {
@@ -354,6 +354,8 @@ namespace UnityEngine
 		internal static List<GameObject> objects = new List<GameObject> (), doomed = new List<GameObject> ();
 		internal static List<Routine> routines = new List<Routine> ();
 		static HashSet<(Collider, Collider)> _touching = new HashSet<(Collider, Collider)> ();
+		// Every instance member, private ones too, as the engine finds messages and fields.
+		internal const BindingFlags members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
 		internal static T[] Live<T> () => objects.ToArray ().SelectMany (g => g.parts.OfType<T> ()).ToArray ();
 
@@ -387,7 +389,7 @@ namespace UnityEngine
 			Component[] copies = map.Values.OfType<Component> ().ToArray ();
 			foreach (Component c in copies.Where (c => !(c is Transform))) {
 				for (Type t = c.GetType (); t != typeof (Object); t = t.BaseType) {
-					foreach (FieldInfo f in t.GetFields (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					foreach (FieldInfo f in t.GetFields (Engine.members | BindingFlags.DeclaredOnly)) {
 						if (f.GetValue (c) is Object o && map.TryGetValue (o, out Object n))
 							f.SetValue (c, n);
 					}
@@ -569,7 +571,7 @@ namespace UnityEngine.Networking
 		// A changed [SyncVar] calls its hook with the new value.
 		internal void Sync ()
 		{
-			foreach (FieldInfo f in GetType ().GetFields (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
+			foreach (FieldInfo f in GetType ().GetFields (Engine.members)) {
 				SyncVarAttribute sync = f.GetCustomAttribute<SyncVarAttribute> ();
 				if (sync == null)
 					continue;
