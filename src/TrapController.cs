@@ -17,7 +17,7 @@ public class TrapController : NetworkBehaviour
     [Command]
     void CmdSpawnWaves(Vector3 position)
     {
-        GameObject wavesClone = Instantiate(wavesInstantiate, position, Quaternion.identity) as GameObject;
+        GameObject wavesClone = Instantiate(wavesInstantiate, position, Quaternion.identity);
         NetworkServer.Spawn(wavesClone);
     }
 }
